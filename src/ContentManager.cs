@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using AOT;
 using SimpleJSON;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 
@@ -478,6 +476,7 @@ public class ContentManager : MonoBehaviour
         yield return new WaitForEndOfFrame();
         loadingBar.gameObject.SetActive(false);
         mainPanel.SetActive(true);
+        SortListsByOrder();
         mainMenuManager.GetComponent<MainMenuManager>().SetUIElemenets();
         //Check if player is new and display tutorial
         if (!PlayerPrefs.HasKey("FirstTutorial"))

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class CustomGameManager : MonoBehaviour

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using DG.Tweening;
 
 /// <summary>
 /// Singleton holding round state. Words are drawn without repeats from unplayedWords until it

@@ -90,7 +90,7 @@ public class LanguageLocalization : MonoBehaviour
                     break;
                 case "Spanish":
                     currentLanguage = LANGUAGES.ESP;
-                    Debug.Log("System Language Turkish");
+                    Debug.Log("System Language Espanol");
                     langFolder = Resources.Load("Languages/ESP") as TextAsset;
                     break;
                 default:
