@@ -61,7 +61,7 @@ public static class Program
                     Find(argument).SetActive(verb == "open");
                     break;
                 case "call":
-                    Call(argument.Split(' '));
+                    Call(argument.Split(' ', 3));
                     break;
                 case "screen":
                     PrintScreen();
@@ -100,23 +100,27 @@ public static class Program
     }
 
     // Calls a public method of a component on the object named X (or of the component type X) and prints
-    // what it returns.
+    // what it returns; the last argument takes the rest of the line.
     static void Call(string[] words)
     {
+        string rest = words.Length > 2 ? words[2] : "";
         foreach (Component component in All(Root).SelectMany(go => go.GetComponents<Component>())
                      .Where(c => c.gameObject.name == words[0] || c.GetType().Name == words[0]))
         {
-            MethodInfo method = component.GetType().GetMethods()
-                .FirstOrDefault(m => m.Name == words[1] && m.GetParameters().Length == words.Length - 2);
-            if (method == null) continue;
-            object[] arguments = method.GetParameters().Select((p, i) => p.ParameterType.IsEnum
-                ? Enum.Parse(p.ParameterType, words[i + 2])
-                : Convert.ChangeType(words[i + 2], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
-            object result = method.Invoke(component, arguments);
-            if (method.ReturnType != typeof(void)) Console.WriteLine(Describe(result));
-            return;
+            foreach (MethodInfo method in component.GetType().GetMethods().Where(m => m.Name == words[1]))
+            {
+                ParameterInfo[] parameters = method.GetParameters();
+                string[] values = parameters.Length == 0 ? new string[0] : rest.Split(' ', parameters.Length);
+                if (values.Length != parameters.Length || parameters.Length == 0 && rest != "") continue;
+                object[] arguments = parameters.Select((p, i) => p.ParameterType.IsEnum
+                    ? Enum.Parse(p.ParameterType, values[i])
+                    : Convert.ChangeType(values[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+                object result = method.Invoke(component, arguments);
+                if (method.ReturnType != typeof(void)) Console.WriteLine(Describe(result));
+                return;
+            }
         }
-        Console.WriteLine("No method " + string.Join(" ", words.Take(2)));
+        Console.WriteLine("No method " + words[0] + " " + words[1]);
     }
 
     static string Describe(object value) =>
@@ -135,6 +139,7 @@ public static class Program
         foreach (GameObject go in shown.Where(go => go.name == "LoadingBar")) PrintFill(go.GetComponent<Image>());
         Console.WriteLine("buttons: " + string.Join(", ", shown.Where(go => go.GetComponent<Button>() != null && go.GetComponent<Button>().interactable)
             .Select(go => go.GetComponentInChildren<Text>()?.text is string text && text != "" ? text : go.name)));
+        Console.WriteLine("sleep timeout: " + Screen.sleepTimeout + ", gyro: " + (Input.gyro.enabled ? "on" : "off"));
         Console.WriteLine("playing: " + string.Join(", ", shown.Where(go => go.GetComponent<AudioSource>() != null && go.GetComponent<AudioSource>().isPlaying)
             .Select(go => go.name)));
     }

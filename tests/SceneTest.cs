@@ -24,7 +24,8 @@ public abstract class SceneTest : IDisposable
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Data);
         Environment.SetEnvironmentVariable("LANG", "en");
-        if (Directory.Exists(Data)) Directory.Delete(Data, true);
+        foreach (string folder in new[] { Data, Data + "-content" })
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
         PlayerPrefs.DeleteAll();
         Serve(Content);
     }
