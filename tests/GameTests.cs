@@ -129,16 +129,16 @@ public class GameTests : SceneTest
         Assert.Equal("Bağlantı yok. Tekrar deneniyor...", warning.GetComponent<Text>().text);
     }
 
-    static Text Price<T>(string name) where T : Component =>
-        (Text)typeof(T).GetField("priceText").GetValue(Find(name).GetComponent<T>());
+    static Text CustomGamePrice => Find("CustomGameButton").GetComponent<CustomGameButton>().priceText;
+    static Text CustomWordGamePrice => Find("CustomWordGameButton").GetComponent<CustomWordGameButton>().priceText;
 
     [Fact]
     public void UnpaidExtrasShowTheStorePrice()
     {
         StartToMenu();
         Engine.RunFrame();
-        Assert.Equal("$0.99", Price<CustomGameButton>("CustomGameButton").text);
-        Assert.Equal("$1.99", Price<CustomWordGameButton>("CustomWordGameButton").text);
+        Assert.Equal("$0.99", CustomGamePrice.text);
+        Assert.Equal("$1.99", CustomWordGamePrice.text);
     }
 
     [Fact]
@@ -147,7 +147,7 @@ public class GameTests : SceneTest
         Start();
         Find("MainPanel").SetActive(true);
         Engine.RunFrame();
-        Text price = Price<CustomWordGameButton>("CustomWordGameButton");
+        Text price = CustomWordGamePrice;
         Assert.Equal("", price.text);
 
         RunUntil(() => price.text == "$1.99");
@@ -162,8 +162,8 @@ public class GameTests : SceneTest
         Find("MainPanel").SetActive(true);
         Engine.RunFrame();
 
-        Assert.False(Price<CustomGameButton>("CustomGameButton").gameObject.activeSelf);
-        Assert.False(Price<CustomWordGameButton>("CustomWordGameButton").gameObject.activeSelf);
+        Assert.False(CustomGamePrice.gameObject.activeSelf);
+        Assert.False(CustomWordGamePrice.gameObject.activeSelf);
     }
 
     [Fact]
