@@ -165,6 +165,13 @@ public class ContentManager : MonoBehaviour
         }
         else
         {
+            // A failed request that never reached full progress is dropped, otherwise
+            // GetYieldConditions would wait on it forever.
+            if (www.progress < 1)
+            {
+                yields.Remove(www);
+            }
+
             Debug.Log("WWW Error: " + www.error);
         }
     }
@@ -244,10 +251,11 @@ public class ContentManager : MonoBehaviour
         {
             // The version is stored only after the image is saved, so a failed image leaves the
             // category marked as new for the next online start.
-            SaveCategoryImage(www.texture, savePath, Path.GetFileNameWithoutExtension(imageURL),
+            Texture2D texture = www.texture;
+            SaveCategoryImage(texture, savePath, Path.GetFileNameWithoutExtension(imageURL),
                 catLang + SpecialCharacterFixer.Instance.FixString((string)jsonData["Name"]), version);
             categories[catIndex].CurrCategories.Add(
-                new Category((string)jsonData["Name"], catOrder, www.texture, (string)jsonData["Info"], words));
+                new Category((string)jsonData["Name"], catOrder, texture, (string)jsonData["Info"], words));
         }
         else
         {
@@ -573,6 +581,7 @@ public class ContentManager : MonoBehaviour
                 if (PlayerPrefs.HasKey("FirstDatas"))
                 {
                     Debug.Log("Server Down but recorded Datas available. Check for them");
+                    isInternetConnected = false;
                     warningText.SetActive(false);
                     categoryURL = localCategoryURL;
                     //Get local datas

@@ -57,12 +57,14 @@ public class MoreApps : MonoBehaviour
             appCount = parsedJson["Applications"].Count;
             for(int i = 0 ; i < appCount ; i++)
             {
+                www.Dispose();
                 www = new WWW(parsedJson["Applications"][i]["ImageURL"].Value);
                 yield return www;
                 if(www.error == null)
                 {
+                    Texture2D texture = www.texture;
                     apps.Add(new CrossPromotionApp(parsedJson["Applications"][i]["Name"].Value, 
-                                                 Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)),
+                                                 Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f)),
                                                  parsedJson["Applications"][i]["AndroidURL"].Value));
                 }
                 else

@@ -54,6 +54,8 @@ public class StartupTests : SceneTest
         string serverDown = ContentCopy();
         Directory.Delete(Path.Combine(serverDown, "www.wordgame-content.example"), true);
         Serve(serverDown);
+        // A cached language file that is gone fails without holding up the rest.
+        File.Delete(Path.Combine(Data, "CategoriesESP.json"));
         RestartToMenu();
         AssertEnglishMenu();
     }

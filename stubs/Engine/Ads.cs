@@ -36,6 +36,14 @@ namespace GoogleMobileAds.Api
         }
 
         public void Show() => OnAdClosed?.Invoke(this, EventArgs.Empty);
+
+        // Released: it raises no more events.
+        public void Destroy()
+        {
+            OnAdLoaded = null;
+            OnAdFailedToLoad = null;
+            OnAdClosed = null;
+        }
     }
 }
 

@@ -9,7 +9,7 @@ using StbImageSharp;
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         byte[] bytes = new byte[0];
@@ -24,6 +24,9 @@ namespace UnityEngine
         // 1 once a response or the whole file arrived, 0 while nothing did.
         public float progress { get; private set; }
         public string text => Encoding.UTF8.GetString(bytes);
+
+        // Releases the downloaded bytes.
+        public void Dispose() => bytes = new byte[0];
 
         public Texture2D texture
         {

@@ -17,12 +17,17 @@ namespace SA.CrossPlatform.Advertisement
         }
 
         /// <summary>
-        /// Each call creates a new interstitial and replaces the stored load callback, so only the
-        /// latest caller is notified.
+        /// Each call destroys the previous interstitial, creates a new one and replaces the stored
+        /// load callback, so only the latest caller is notified.
         /// </summary>
         public void Load(string id, Action<SA_Result> callback)
         {
             m_loadCallback = callback;
+
+            if (m_interstitial != null)
+            {
+                m_interstitial.Destroy();
+            }
 
             m_interstitial = new InterstitialAd(id);
 
