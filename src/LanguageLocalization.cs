@@ -13,7 +13,7 @@ public class LanguageLocalization : MonoBehaviour
 
     public Dictionary<string, string> langDictionary = new Dictionary<string, string>();
     
-    private TextAsset langFolder;
+    private TextAsset langFile;
     private string[] fileLines;
     private string[] singleLineElements;
 
@@ -58,19 +58,19 @@ public class LanguageLocalization : MonoBehaviour
             {
                 case "ENG":
                     currentLanguage = LANGUAGES.ENG;
-                    langFolder = Resources.Load("Languages/ENG") as TextAsset;
+                    langFile = Resources.Load("Languages/ENG") as TextAsset;
                     break;
                 case "TR":
                     currentLanguage = LANGUAGES.TR;
-                    langFolder = Resources.Load("Languages/TR") as TextAsset;
+                    langFile = Resources.Load("Languages/TR") as TextAsset;
                     break;
                 case "ESP":
                     currentLanguage = LANGUAGES.ESP;
-                    langFolder = Resources.Load("Languages/ESP") as TextAsset;
+                    langFile = Resources.Load("Languages/ESP") as TextAsset;
                     break;
                 default:
                     currentLanguage = LANGUAGES.ENG;
-                    langFolder = Resources.Load("Languages/ENG") as TextAsset;
+                    langFile = Resources.Load("Languages/ENG") as TextAsset;
                     break;
             }
         }
@@ -81,29 +81,29 @@ public class LanguageLocalization : MonoBehaviour
                 case "English":
                     Debug.Log("System Language English");
                     currentLanguage = LANGUAGES.ENG;
-                    langFolder = Resources.Load("Languages/ENG") as TextAsset;
+                    langFile = Resources.Load("Languages/ENG") as TextAsset;
                     break;
                 case "Turkish":
                     currentLanguage = LANGUAGES.TR;
                     Debug.Log("System Language Turkish");
-                    langFolder = Resources.Load("Languages/TR") as TextAsset;
+                    langFile = Resources.Load("Languages/TR") as TextAsset;
                     break;
                 case "Spanish":
                     currentLanguage = LANGUAGES.ESP;
                     Debug.Log("System Language Espanol");
-                    langFolder = Resources.Load("Languages/ESP") as TextAsset;
+                    langFile = Resources.Load("Languages/ESP") as TextAsset;
                     break;
                 default:
                     currentLanguage = LANGUAGES.ENG;
                     Debug.Log("System Language Default");
-                    langFolder = Resources.Load("Languages/ENG") as TextAsset;
+                    langFile = Resources.Load("Languages/ENG") as TextAsset;
                     break;
             }
         }
 
         // Only lines with exactly one semicolon are kept; a value holding a semicolon is skipped,
         // and a duplicate key makes Add throw.
-        fileLines = langFolder.text.Split("\n"[0]);
+        fileLines = langFile.text.Split("\n"[0]);
         foreach (var singleLine in fileLines)
         {
             singleLineElements = singleLine.Split(";"[0]);
@@ -127,26 +127,26 @@ public class LanguageLocalization : MonoBehaviour
             case LANGUAGES.ENG:
                 currentLanguage = LANGUAGES.ENG;
                 Debug.Log("System Language English");
-                langFolder = Resources.Load("Languages/ENG") as TextAsset;
+                langFile = Resources.Load("Languages/ENG") as TextAsset;
                 break;
             case LANGUAGES.TR:
                 currentLanguage = LANGUAGES.TR;
                 Debug.Log("System Language Turkish");
-                langFolder = Resources.Load("Languages/TR") as TextAsset;
+                langFile = Resources.Load("Languages/TR") as TextAsset;
                 break;
             case LANGUAGES.ESP:
                 currentLanguage = LANGUAGES.ESP;
                 Debug.Log("System Language Espanol");
-                langFolder = Resources.Load("Languages/ESP") as TextAsset;
+                langFile = Resources.Load("Languages/ESP") as TextAsset;
                 break;
             default:
                 currentLanguage = LANGUAGES.ENG;
                 Debug.Log("System Language Default");
-                langFolder = Resources.Load("Languages/ENG") as TextAsset;
+                langFile = Resources.Load("Languages/ENG") as TextAsset;
                 break;
         }
 
-        fileLines = langFolder.text.Split("\n"[0]);
+        fileLines = langFile.text.Split("\n"[0]);
         foreach (var singleLine in fileLines)
         {
             singleLineElements = singleLine.Split(";"[0]);
