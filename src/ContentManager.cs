@@ -352,19 +352,19 @@ public class ContentManager : MonoBehaviour
                fullPath.StartsWith(basePath + Path.DirectorySeparatorChar, StringComparison.Ordinal);
     }
 
-    public void SaveCategoryImage(Texture2D texture, string fileName, string imageName, string playerPrefSaving,
+    public void SaveCategoryImage(Texture2D texture, string folderPath, string imageName, string playerPrefSaving,
         int version)
     {
         // The passed folder is overwritten, so every image lands in the shared Images folder
         // whatever path the caller gives.
-        fileName = Application.persistentDataPath + "/Images/";
+        folderPath = Application.persistentDataPath + "/Images/";
 
-        if (!Directory.Exists(fileName))
+        if (!Directory.Exists(folderPath))
         {
-            Directory.CreateDirectory(fileName);
+            Directory.CreateDirectory(folderPath);
         }
 
-        File.WriteAllBytes(fileName + @"/" + SpecialCharacterFixer.Instance.FixString(imageName) + ".png",
+        File.WriteAllBytes(folderPath + @"/" + SpecialCharacterFixer.Instance.FixString(imageName) + ".png",
             texture.EncodeToPNG());
         Debug.Log("PlayerPrefs Saving: " + playerPrefSaving);
         PlayerPrefs.SetInt(playerPrefSaving, version);
@@ -397,15 +397,15 @@ public class ContentManager : MonoBehaviour
 
             if (Directory.Exists(Application.persistentDataPath + "/" + "Category" + "/"))
             {
-                var allSubDirectories = Directory.GetDirectories(Application.persistentDataPath + "/" + "Category");
-                foreach (string directory1 in allSubDirectories)
+                var languageDirectories = Directory.GetDirectories(Application.persistentDataPath + "/" + "Category");
+                foreach (string languageDirectory in languageDirectories)
                 {
-                    var subsubDirectories = Directory.GetDirectories(directory1);
-                    foreach (string directory2 in subsubDirectories)
+                    var categoryDirectories = Directory.GetDirectories(languageDirectory);
+                    foreach (string categoryDirectory in categoryDirectories)
                     {
                         // Only PNGs two levels under Category are deleted; the Datas.json files
                         // stay.
-                        var allFiles = Directory.GetFiles(directory2, "*.png");
+                        var allFiles = Directory.GetFiles(categoryDirectory, "*.png");
                         foreach (string file in allFiles)
                         {
                             Debug.Log("Deleting : " + file);
