@@ -156,7 +156,7 @@ public class ContentManager : MonoBehaviour
             singleCategory = new List<Category>();
             var jsonData = JSON.Parse(www.text);
             // An unknown Language value falls back to ENG.
-            categories.Add(new Categories(CheckAndSetCategoryLang((string)jsonData["Language"]), singleCategory));
+            categories.Add(new Categories(CheckAndSetCategoryLang(jsonData["Language"]), singleCategory));
             // The index assumes responses finish in the order they are added, so categoriesIndex
             // matches the entry just added; completion order decides which slot each language
             // takes.
@@ -178,7 +178,7 @@ public class ContentManager : MonoBehaviour
 
     void ProcessDatas(JSONNode parsedJson, int categoriesIndex, bool isInternetConnected)
     {
-        string categoryLanguage = (string)parsedJson["Language"];
+        string categoryLanguage = parsedJson["Language"];
         // The whole language file is cached only when online, so offline start-up reads the last
         // saved copy.
         if (isInternetConnected)
@@ -199,10 +199,10 @@ public class ContentManager : MonoBehaviour
                     temptWordsArray = new string[parsedJson["Category"][i]["Words"].Count];
                     for (int j = 0; j < parsedJson["Category"][i]["Words"].Count; j++)
                     {
-                        temptWordsArray[j] = (string)parsedJson["Category"][i]["Words"][j];
+                        temptWordsArray[j] = parsedJson["Category"][i]["Words"][j];
                     }
 
-                    imageURL = (string)parsedJson["Category"][i]["ImageURL"];
+                    imageURL = parsedJson["Category"][i]["ImageURL"];
                     savePath = Application.persistentDataPath + "/" + "Category" + "/" +
                                categoryLanguage + "/" + SpecialCharacterFixer.Instance.FixString(jsonCategory);
                     // Per-category Datas.json is written before the image is fetched, so the
@@ -218,7 +218,7 @@ public class ContentManager : MonoBehaviour
                     string filePath = pathHeader + Application.persistentDataPath + "/" + "Category" + "/" +
                                       (string)parsedJson["Language"] + "/" +
                                       SpecialCharacterFixer.Instance.FixString(jsonCategory);
-                    StartCoroutine(LoadLocalDatas(filePath, (string)parsedJson["Language"],
+                    StartCoroutine(LoadLocalDatas(filePath, parsedJson["Language"],
                         jsonCategoryOrder, categoriesIndex));
                 }
             }
@@ -226,7 +226,7 @@ public class ContentManager : MonoBehaviour
             {
                 string filePath = pathHeader + Application.persistentDataPath+ "/" + "Category" + "/" +
                                   (string)parsedJson["Language"] + "/" + SpecialCharacterFixer.Instance.FixString(jsonCategory);
-                StartCoroutine(LoadLocalDatas(filePath, (string)parsedJson["Language"],
+                StartCoroutine(LoadLocalDatas(filePath, parsedJson["Language"],
                     jsonCategoryOrder, categoriesIndex));
             }
         }
@@ -253,9 +253,9 @@ public class ContentManager : MonoBehaviour
             // category marked as new for the next online start.
             Texture2D texture = www.texture;
             SaveCategoryImage(texture, savePath, Path.GetFileNameWithoutExtension(imageURL),
-                catLang + SpecialCharacterFixer.Instance.FixString((string)jsonData["Name"]), version);
+                catLang + SpecialCharacterFixer.Instance.FixString(jsonData["Name"]), version);
             categories[catIndex].CurrCategories.Add(
-                new Category((string)jsonData["Name"], catOrder, texture, (string)jsonData["Info"], words));
+                new Category(jsonData["Name"], catOrder, texture, jsonData["Info"], words));
         }
         else
         {
@@ -267,8 +267,8 @@ public class ContentManager : MonoBehaviour
             }
 
             Debug.Log("Cannot get image from server assigning default Bg" + www.error + "  URL:" + imageURL);
-            categories[catIndex].CurrCategories.Add(new Category((string)jsonData["Name"], catOrder, defaultBg,
-                (string)jsonData["Info"], words));
+            categories[catIndex].CurrCategories.Add(new Category(jsonData["Name"], catOrder, defaultBg,
+                jsonData["Info"], words));
         }
     }
 
@@ -288,20 +288,20 @@ public class ContentManager : MonoBehaviour
             string[] words = new string[currentCategoryJsonData["Words"].Count];
             for (int j = 0; j < currentCategoryJsonData["Words"].Count; j++)
             {
-                words[j] = (string)currentCategoryJsonData["Words"][j];
+                words[j] = currentCategoryJsonData["Words"][j];
             }
 
             // Image
             www = new WWW(pathHeader + Application.persistentDataPath +
                           @"/Images/" + Path.GetFileNameWithoutExtension
-                              (SpecialCharacterFixer.Instance.FixString((string)currentCategoryJsonData["ImageURL"])) +
+                              (SpecialCharacterFixer.Instance.FixString(currentCategoryJsonData["ImageURL"])) +
                           ".png");
             yields.Add(www);
             yield return www;
             if (www.error == null)
             {
-                categories[catIndex].CurrCategories.Add(new Category((string)currentCategoryJsonData["Name"],
-                    catOrder, www.texture, (string)currentCategoryJsonData["Info"], words));
+                categories[catIndex].CurrCategories.Add(new Category(currentCategoryJsonData["Name"],
+                    catOrder, www.texture, currentCategoryJsonData["Info"], words));
             }
             else
             {
@@ -311,8 +311,8 @@ public class ContentManager : MonoBehaviour
                 }
 
                 Debug.Log("Cannot Get Image From Folder assigning default bg" + www.error);
-                categories[catIndex].CurrCategories.Add(new Category((string)currentCategoryJsonData["Name"],
-                    catOrder, defaultBg, (string)currentCategoryJsonData["Info"], words));
+                categories[catIndex].CurrCategories.Add(new Category(currentCategoryJsonData["Name"],
+                    catOrder, defaultBg, currentCategoryJsonData["Info"], words));
             }
         }
         else
